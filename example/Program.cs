@@ -21,7 +21,7 @@ unsafe
 
     for (int added = 0; ; added++)
     {
-        Native.ManagedExDimOrdiante();
+        Native.ManagedExDimOrdinate();
         Console.WriteLine();
         if (Drawing.ModelSpace.Count == added)
             break;

@@ -84,9 +84,9 @@ public unsafe class NativeTests
     {
         Drawing.ModelSpace.Clear();
         Console.SetIn(new StringReader("1,2\n1,9\n3,4\n10,4.5\n\n"));
-        Native.ManagedExDimOrdiante();
-        Native.ManagedExDimOrdiante();
-        Native.ManagedExDimOrdiante();
+        Native.ManagedExDimOrdinate();
+        Native.ManagedExDimOrdinate();
+        Native.ManagedExDimOrdinate();
         Assert.Equal(2, Drawing.ModelSpace.Count);
         Assert.Equal((true, 1.0), (Drawing.ModelSpace[0].UsingXAxis, Drawing.ModelSpace[0].Measurement));
         Assert.Equal((false, 4.0), (Drawing.ModelSpace[1].UsingXAxis, Drawing.ModelSpace[1].Measurement));

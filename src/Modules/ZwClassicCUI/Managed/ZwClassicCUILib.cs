@@ -171,7 +171,7 @@ namespace ZwCui
             }
         }
 
-        internal static void ManagedExDimOrdiante()
+        internal static void ManagedExDimOrdinate()
         {
             new ZwDimOrdinate.Commands().EXDIMORDINATE();
         }
